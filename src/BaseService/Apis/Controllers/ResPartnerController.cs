@@ -215,7 +215,7 @@ namespace SERP.BaseService.Apis.Controllers
                 // save resPartner
                 var res = await _resPartnerService.SaveAsync(appId, resPartner, actor.UserId);
 
-                _loggingService.TrackEvent(appId, actor, "BaseService", ActionEvent.Create, "ResPartnerEntity", res.Id.ToString(), $"UpdateResPartner[{res.Name}]");
+                _loggingService.TrackEvent(appId, actor, "BaseService", ActionEvent.Update, "ResPartnerEntity", res.Id.ToString(), $"UpdateResPartner[{res.Name}]");
                 // Connected clients receive the full saved entity after a PUT.
                 await _resPartnerBoastcaster.BoardcastToEveryone(appId, SignalActionEnum.UpdateComplete, res);
                 return res;
@@ -332,7 +332,7 @@ namespace SERP.BaseService.Apis.Controllers
 
                 // The audit entry and broadcast happen only after a successful save and describe
                 // the saved state.
-                _loggingService.TrackEvent(appId, actor, "BaseService", ActionEvent.Create, "ResPartnerEntity", res.Id.ToString(), $"UpdateResPartner[{res.Name}]");
+                _loggingService.TrackEvent(appId, actor, "BaseService", ActionEvent.Update, "ResPartnerEntity", res.Id.ToString(), $"UpdateResPartner[{res.Name}]");
                 await _resPartnerBoastcaster.BoardcastToEveryone(appId, SignalActionEnum.UpdateComplete, res);
                 return res;
             });
@@ -415,7 +415,7 @@ namespace SERP.BaseService.Apis.Controllers
             // the value is free across the whole application.
             return await ExecuteFunction(async (RequestUser user, Guid? applicationId) =>
             {
-                return await _resPartnerService.IsCodeAvailable(applicationId ?? user.ApplicationId, null, alias);
+                return await _resPartnerService.IsCodeAvailable(applicationId ?? user.ApplicationId, null, code);
             });
         }
     }
